@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Grasshopper.Kernel;
 using PRKNG_sqr;
@@ -45,6 +46,6 @@ namespace PRKNG_sqr.Tests
             return (Rslt)Out(Run(new ComputePrkng(), st, vrbls));
         }
 
-        public static Cll At(Rslt rslt, int u, int v) => rslt.CllLst.Single(c => c.U == u && c.V == v);
+        public static Cll At(List<Cll> clls, int u, int v) => clls.Single(c => c.U == u && c.V == v);
     }
 }
