@@ -40,9 +40,6 @@ namespace Grasshopper.Kernel
     public class GH_Param
     {
         public string Name { get; set; }
-        public string NickName { get; set; }
-        public string Description { get; set; }
-        public GH_ParamAccess Access { get; set; }
         public bool Optional { get; set; }
         public bool HasDflt { get; set; }
         public object Dflt { get; set; }
@@ -118,7 +115,7 @@ namespace Grasshopper.Kernel
 
             private int Add(string name, string nickname, string description, GH_ParamAccess access, bool hasDflt, object dflt)
             {
-                prms.Add(new GH_Param { Name = name, NickName = nickname, Description = description, Access = access, HasDflt = hasDflt, Dflt = dflt });
+                prms.Add(new GH_Param { Name = name, HasDflt = hasDflt, Dflt = dflt });
                 return prms.Count - 1;
             }
         }
@@ -131,7 +128,7 @@ namespace Grasshopper.Kernel
 
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access)
             {
-                prms.Add(new GH_Param { Name = name, NickName = nickname, Description = description, Access = access });
+                prms.Add(new GH_Param { Name = name });
                 return prms.Count - 1;
             }
         }
