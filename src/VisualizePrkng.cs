@@ -78,9 +78,9 @@ namespace PRKNG_sqr
                 }
             }
 
-            // Cells whose Fnctn is not "X" are added again. A cell that also has a parking type
-            // can therefore appear twice in Grids_.
-            grds.AddRange(cllLst.Where(c => c.Fnctn != "X").Select(c => c.Rctngl).ToList());
+            // The other cells whose Fnctn is not "X" are added after them, so each cell appears
+            // once in Grids_.
+            grds.AddRange(cllLst.Where(c => c.Fnctn != "X" && c.PrkngTyp == null).Select(c => c.Rctngl).ToList());
 
             DA.SetDataList(0, grds);
             DA.SetDataList(1, stlls);

@@ -21,7 +21,7 @@ namespace PRKNG_sqr.Tests
             GH_Component vslz = Run(new VisualizePrkng(), rslt);
 
             List<Cll> typd = rslt.CllLst.Where(c => c.PrkngTyp != null).ToList();
-            Assert.Equal(typd.Count + rslt.CllLst.Count(c => c.Fnctn != "X"), vslz.Outputs[0].Data.Count);
+            Assert.Equal(rslt.CllLst.Count(c => c.Fnctn != "X"), vslz.Outputs[0].Data.Count);
             Assert.Equal(typd.Sum(c => StllCnt[c.PrkngTyp]), vslz.Outputs[1].Data.Count);
             Assert.All(vslz.Outputs[1].Data.Cast<Rectangle3d>(), s => Assert.Contains(typd, c => c.Rctngl.Contains(s.Center) == PointContainment.Inside));
         }
