@@ -787,7 +787,12 @@ namespace PRKNG_sqr
                         {
                             if (itrscLst[0].IsOverlap)
                             {
-                                sgmntLst.RemoveAt(j);
+                                // Stepping back keeps i on its segment and j on the next one.
+                                if (j < i)
+                                {
+                                    i--;
+                                }
+                                sgmntLst.RemoveAt(j--);
 
                             }
 
@@ -934,7 +939,12 @@ namespace PRKNG_sqr
                         {
                             if (match[0].IsOverlap)
                             {
-                                sgmntLst.RemoveAt(j);
+                                // Stepping back keeps i on its segment and j on the next one.
+                                if (j < i)
+                                {
+                                    i--;
+                                }
+                                sgmntLst.RemoveAt(j--);
 
                             }
 
@@ -1055,7 +1065,12 @@ namespace PRKNG_sqr
                             {
                                 if (match[0].IsOverlap)
                                 {
-                                    sgmntLst.RemoveAt(m);
+                                    // Stepping back keeps l on its segment and m on the next one.
+                                    if (m < l)
+                                    {
+                                        l--;
+                                    }
+                                    sgmntLst.RemoveAt(m--);
 
                                 }
 
@@ -1115,9 +1130,9 @@ namespace PRKNG_sqr
                             Vector3d vctCrr = sgmnt.PointAtEnd - sgmnt.PointAtStart;
                             Vector3d vctOth = crv.PointAtEnd - crv.PointAtStart;
 
-                            // At four-way touches, the next segment is picked only at an exact
-                            // signed turn of 270 degrees in the world plane.
-                            if (Vector3d.VectorAngle(vctCrr, vctOth, Plane.WorldXY) == (3 * Math.PI / 2))
+                            // At four-way touches, the next segment is picked only at a signed
+                            // turn of 270 degrees in the world plane.
+                            if (Math.Abs(Vector3d.VectorAngle(vctCrr, vctOth, Plane.WorldXY) - 3 * Math.PI / 2) < 0.001)
                             {
                                 Curve tmpCrv = sgmntLst[i + 1];
                                 sgmntLst[i + 1] = sgmntLst[j];
@@ -1148,12 +1163,10 @@ namespace PRKNG_sqr
                 tmpCrvLst.Add(crrntCrv);
 
                 // A closed loop needs at least four segments. A group is joined once the current
-                // segment meets the group's first one.
+                // segment ends where the group's first one starts.
                 if (tmpCrvLst.Count > 3)
                 {
-                    CurveIntersections intrscLst_ = Intersection.CurveCurve(crrntCrv, tmpCrvLst[0], 0.001, 0.001);
-
-                    if (intrscLst_.Count > 0)
+                    if (crrntCrv.PointAtEnd.DistanceTo(tmpCrvLst[0].PointAtStart) < 0.001)
                     {
                         jnCrvLst.Add(Curve.JoinCurves(tmpCrvLst, 0.001)[0]);
                         tmpCrvLst.Clear();
@@ -1243,7 +1256,7 @@ namespace PRKNG_sqr
                 {
                     List<Point3d> plyPnts = ply.ToArray().ToList(); // if not closed, it should have five vertices. if it has four, this might be because the polyline did not merge with the next one
                     // A closed rectangle polyline has five points, the last repeating the first.
-                    if (ply.IsValid || plyPnts.Count == 5)
+                    if (ply.IsValid && plyPnts.Count == 5)
                     {
                         rctnglLst.Add(ply);
                     }
@@ -1265,15 +1278,15 @@ namespace PRKNG_sqr
             if (drctn == 0)
             {
                 // The key is the centre's distance from the world origin times the cosine of its
-                // angle from the world X axis less the grid angle. For grid angle 0 and centre (3,
-                // 4), that is 5 * 0.6 = 3.
-                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(new Point3d(0, 0, 0)) * Math.Cos(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin) - glblGrdAngl * Math.PI / 180)).ToList();
+                // counter-clockwise angle from the world X axis less the grid angle. For grid angle
+                // 0 and centre (3, 4), that is 5 * 0.6 = 3.
+                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(new Point3d(0, 0, 0)) * Math.Cos(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin, Plane.WorldXY) - glblGrdAngl * Math.PI / 180)).ToList();
             }
             else
             {
                 // This is the same key using the sine. It orders the rectangles along the other
                 // grid axis for direction 1.
-                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(new Point3d(0, 0, 0)) * Math.Sin(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin) - glblGrdAngl * Math.PI / 180)).ToList();
+                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(new Point3d(0, 0, 0)) * Math.Sin(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin, Plane.WorldXY) - glblGrdAngl * Math.PI / 180)).ToList();
 
             }
 

@@ -140,6 +140,52 @@ namespace PRKNG_sqr.Tests
             Assert.Equal(new Point3d(55, 55, 0), islnds.Single(i => i.HlLst.Count == 0).Otln.CenterPoint());
         }
 
+        [Theory]
+        // driveway cells along the diagonal, the last in the corner, on a turned grid
+        [InlineData("1,1 2,2 3,3", 28.0)]
+        // a notch in the outline that touches a hole, which touches another hole
+        [InlineData("0,1 1,2 2,1", 0.0)]
+        public void IslandOfCellsThatTouchAtCorners(string drvws, double grdAngl)
+        {
+            Plane pln = Plane.WorldXY;
+            pln.Rotate(grdAngl * System.Math.PI / 180, Vector3d.ZAxis);
+            List<Cll> clls = new List<Cll>();
+            for (int u = 0; u < 4; u++)
+                for (int v = 0; v < 4; v++)
+                    clls.Add(new Cll(new Rectangle3d(new Plane(pln.Origin + pln.XAxis * (u * 10) + pln.YAxis * (v * 10), pln.XAxis, pln.YAxis), 10, 10), u, v, 4, 4, pln));
+            foreach (string uv in drvws.Split(' '))
+                At(clls, uv[0] - '0', uv[2] - '0').Fnctn = "D";
+
+            Islnd islnd = Assert.Single(ComputePrkng.GetIslnds(clls));
+
+            double area(Polyline p) => AreaMassProperties.Compute(p.ToNurbsCurve()).Area;
+            Assert.Equal(1300, area(islnd.Otln) - islnd.HlLst.Sum(area), 3);
+        }
+
+        [Fact]
+        public void OnlyRectangularPiecesOfAnIslandAreKept()
+        {
+            List<Polyline> pcs(params double[] xy) => ComputePrkng.GetRctngls(new Islnd(new Polyline(Enumerable.Range(0, xy.Length / 2).Select(i => new Point3d(xy[2 * i], xy[2 * i + 1], 0))), new List<Polyline>()), new List<Line>());
+
+            // an island with no cuts is one piece
+            Assert.Single(pcs(0, 0, 20, 0, 20, 10, 0, 10, 0, 0));
+            Assert.Empty(pcs(0, 0, 20, 0, 20, 10, 10, 10, 10, 20, 0, 20, 0, 0));
+        }
+
+        [Fact]
+        public void MovingTheSiteMovesTheStrips()
+        {
+            // the L-shaped site of the real sites on a turned grid, and the same moved below the X axis
+            string strps(double dy)
+            {
+                Curve bndr = Crv(0, dy, 140, dy, 140, 70 + dy, 70, 70 + dy, 70, 140 + dy, 0, 140 + dy, 0, dy);
+                Rslt rslt = Cmpt(bndr, new[] { Crv(30, 30 + dy, 40, 30 + dy, 40, 40 + dy, 30, 40 + dy, 30, 30 + dy) }, new[] { Crv(100, dy, 100, 70 + dy) }, 30);
+                return string.Join(" ", rslt.IslndLst.SelectMany(i => i.StrpLst).Select(r => $"{r.Center.X:0.##},{r.Center.Y - dy:0.##} {r.Width:0.#}x{r.Height:0.#}").OrderBy(r => r));
+            }
+
+            Assert.Equal(strps(0), strps(-300));
+        }
+
         [Fact]
         public void StripsOfARectangleInEachDirection()
         {
