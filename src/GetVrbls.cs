@@ -109,12 +109,12 @@ namespace PRKNG_sqr
 
         public Vrbls() { }
 
-        public Vrbls(double grdAngl, double grdDmnsn, double stllWdthTrcl, double StllWdthExpndd, double stllDpth, double clmnWdth, double clmnDpth, double mnmmAslsWdth)
+        public Vrbls(double grdAngl, double grdDmnsn, double stllWdthTpcl, double stllWdthExpndd, double stllDpth, double clmnWdth, double clmnDpth, double mnmmAslsWdth)
         {
             GrdAngl = grdAngl;
             GrdDmnsn = grdDmnsn;
-            StllWdthTpcl = stllWdthTrcl;
-            this.StllWdthExpndd = StllWdthExpndd;
+            StllWdthTpcl = stllWdthTpcl;
+            StllWdthExpndd = stllWdthExpndd;
             StllDpth = stllDpth;
             ClmnWdth = clmnWdth;
             ClmnDpth = clmnDpth;
