@@ -510,31 +510,31 @@ namespace PRKNG_sqr
             {
                 int cCllU = cll.U;
                 int cCllV = cll.V;
-                // "south" here is V + 1 and "north" is V - 1. The typology letters below follow
-                // these names as written.
-                List<Cll> southLst = cllLst.Where(nghbr => nghbr.U == cCllU && nghbr.V == cCllV + 1).Select(nghbr => nghbr).ToList();
-                List<Cll> northLst = cllLst.Where(nghbr => nghbr.U == cCllU && nghbr.V == cCllV - 1).Select(nghbr => nghbr).ToList();
+                // "north" is V + 1 and "south" is V - 1, as in SetPrmtrDrvwyCllFnctn. A driveway
+                // to the north gives the typology "U", one to the south "D".
+                List<Cll> northLst = cllLst.Where(nghbr => nghbr.U == cCllU && nghbr.V == cCllV + 1).Select(nghbr => nghbr).ToList();
+                List<Cll> southLst = cllLst.Where(nghbr => nghbr.U == cCllU && nghbr.V == cCllV - 1).Select(nghbr => nghbr).ToList();
                 List<Cll> estLst = cllLst.Where(nghbr => nghbr.U == cCllU + 1 && nghbr.V == cCllV).Select(nghbr => nghbr).ToList();
                 List<Cll> westLst = cllLst.Where(nghbr => nghbr.U == cCllU - 1 && nghbr.V == cCllV).Select(nghbr => nghbr).ToList();
 
-                string south;
-                // A neighbour beyond the grid edge counts as "X", the same as an outside cell.
-                if (southLst.Count > 0)
-                {
-                    south = southLst[0].Fnctn;
-                }
-                else {
-                    south = "X";
-                }
-
                 string north;
+                // A neighbour beyond the grid edge counts as "X", the same as an outside cell.
                 if (northLst.Count > 0)
                 {
                     north = northLst[0].Fnctn;
                 }
+                else {
+                    north = "X";
+                }
+
+                string south;
+                if (southLst.Count > 0)
+                {
+                    south = southLst[0].Fnctn;
+                }
                 else
                 {
-                    north = "X";
+                    south = "X";
                 }
 
                 string est;
@@ -558,7 +558,7 @@ namespace PRKNG_sqr
                     west = "X";
                 }
 
-                List<string> nghbrLst = new List<string> { south, north, est, west };
+                List<string> nghbrLst = new List<string> { north, south, est, west };
 
                 // Only "D" neighbours count. The count (0 to 4) chooses which block of rules sets
                 // PrkngTyp.
@@ -573,11 +573,11 @@ namespace PRKNG_sqr
                 if (cnt == 1)
                 {
 
-                    if (south == "D")
+                    if (north == "D")
                     {
                         cll.PrkngTyp = "U";
                     }
-                    else if (north == "D")
+                    else if (south == "D")
                     {
                         cll.PrkngTyp = "D";
                     }
@@ -593,78 +593,78 @@ namespace PRKNG_sqr
                 if (cnt == 2)
                 {
                     // U
-                    if (south == "D" && north == "X" && west == "D" && est == "P")
+                    if (north == "D" && south == "X" && west == "D" && est == "P")
                     {
                         cll.PrkngTyp = "U";
                     }
-                    else if (south == "D" && north == "P" && west == "D" && est == "X")
+                    else if (north == "D" && south == "P" && west == "D" && est == "X")
                     {
                         cll.PrkngTyp = "L";
                     }
-                    else if (south == "D" && north == "X" && est == "D" && west == "P")
+                    else if (north == "D" && south == "X" && est == "D" && west == "P")
                     {
                         cll.PrkngTyp = "U";
                     }
-                    else if (south == "D" && north == "P" && est == "D" && west == "X")
+                    else if (north == "D" && south == "P" && est == "D" && west == "X")
                     {
                         cll.PrkngTyp = "R";
                     }
 
                     // D
-                    else if (south == "X" && north == "D" && est == "D" && west == "P")
+                    else if (north == "X" && south == "D" && est == "D" && west == "P")
                     {
                         cll.PrkngTyp = "D";
                     }
-                    else if (south == "P" && north == "D" && est == "D" && west == "X")
+                    else if (north == "P" && south == "D" && est == "D" && west == "X")
                     {
                         cll.PrkngTyp = "R";
                     }
-                    else if (south == "X" && north == "D" && west == "D" && est == "P")
+                    else if (north == "X" && south == "D" && west == "D" && est == "P")
                     {
                         cll.PrkngTyp = "D";
                     }
-                    else if (south == "P" && north == "D" && west == "D" && est == "X")
+                    else if (north == "P" && south == "D" && west == "D" && est == "X")
                     {
                         cll.PrkngTyp = "L";
                     }
 
                     // This chain and the next one are separate if statements. When one of them
                     // matches, it overwrites whatever the chain above set.
-                    if (south == "D" && north == "P" && west == "D" && est == "P")
+                    if (north == "D" && south == "P" && west == "D" && est == "P")
                     {
                         cll.PrkngTyp = "UL";
                     }
-                    else if (south == "D" && north == "P" && est == "D" && west == "P")
+                    else if (north == "D" && south == "P" && est == "D" && west == "P")
                     {
                         cll.PrkngTyp = "UR";
                     }
-                    else if (south == "P" && north == "D" && est == "D" && west == "P")
+                    else if (north == "P" && south == "D" && est == "D" && west == "P")
                     {
                         cll.PrkngTyp = "DR";
                     }
-                    else if (south == "P" && north == "D" && west == "D" && est == "P")
+                    else if (north == "P" && south == "D" && west == "D" && est == "P")
                     {
                         cll.PrkngTyp = "DL";
                     }
 
-                    if (south == "D" && north == "X" && west == "D" && est == "X")
+                    if (north == "D" && south == "X" && west == "D" && est == "X")
                     {
                         cll.PrkngTyp = "UL";
                     }
-                    else if (south == "D" && north == "X" && est == "D" && west == "X")
+                    else if (north == "D" && south == "X" && est == "D" && west == "X")
                     {
                         cll.PrkngTyp = "UR";
                     }
-                    else if (south == "X" && north == "D" && est == "D" && west == "X")
+                    else if (north == "X" && south == "D" && est == "D" && west == "X")
                     {
                         cll.PrkngTyp = "DR";
                     }
-                    else if (south == "X" && north == "D" && west == "D" && est == "X")
+                    else if (north == "X" && south == "D" && west == "D" && est == "X")
                     {
                         cll.PrkngTyp = "DL";
                     }
 
-                    else if (north == "D" && south == "D")
+                    else if (south == "D" && north == "D")
                     {
                         cll.PrkngTyp = "UD";
                     }
@@ -677,19 +677,19 @@ namespace PRKNG_sqr
                 {
                     // These are independent ifs, so when several match, the last one wins. Each
                     // pattern is named by the side that is not a driveway.
-                    if (west == "D" && north == "D" && est == "D")
-                    {
-                        cll.PrkngTyp = "LR";
-                    }
                     if (west == "D" && south == "D" && est == "D")
                     {
                         cll.PrkngTyp = "LR";
                     }
-                    if (south == "D" && north == "D" && est == "D")
+                    if (west == "D" && north == "D" && est == "D")
+                    {
+                        cll.PrkngTyp = "LR";
+                    }
+                    if (north == "D" && south == "D" && est == "D")
                     {
                         cll.PrkngTyp = "UD";
                     }
-                    if (south == "D" && north == "D" && west == "D")
+                    if (north == "D" && south == "D" && west == "D")
                     {
                         cll.PrkngTyp = "UD";
                     }
