@@ -891,9 +891,9 @@ namespace PRKNG_sqr
 
                         Polyline ply = plyLst[j];
 
-                        CurveIntersections ppi_2 = Intersection.CurveCurve(lne.ToNurbsCurve(), ply.ToNurbsCurve(), 0.001, 0.001);
+                        CurveIntersections intrscLst = Intersection.CurveCurve(lne.ToNurbsCurve(), ply.ToNurbsCurve(), 0.001, 0.001);
 
-                        if (ppi_2.Count > 0)
+                        if (intrscLst.Count > 0)
                         {
                             int indx;
 
@@ -909,7 +909,7 @@ namespace PRKNG_sqr
                                 indx = 0;
                             }
 
-                            lneLst.Add(new Line(pntCrr, ppi_2[indx].PointA));
+                            lneLst.Add(new Line(pntCrr, intrscLst[indx].PointA));
 
                         }
 
@@ -989,11 +989,11 @@ namespace PRKNG_sqr
                     Vector3d vctCN = pntNxt - pntCrr;
                     Vector3d vctCP = pntPrv - pntCrr;
 
-                    Rhino.Geometry.CurveOrientation otln_cW = hl.ToNurbsCurve().ClosedCurveOrientation();
+                    Rhino.Geometry.CurveOrientation hl_cW = hl.ToNurbsCurve().ClosedCurveOrientation();
 
                     Vector3d vtc;
 
-                    if (otln_cW == Rhino.Geometry.CurveOrientation.Clockwise)
+                    if (hl_cW == Rhino.Geometry.CurveOrientation.Clockwise)
                     {
                         vtc = -Vector3d.ZAxis; // downward
                     }
@@ -1033,11 +1033,11 @@ namespace PRKNG_sqr
 
                             Polyline ply = plyLst[k];
 
-                            CurveIntersections ppi_2 = Intersection.CurveCurve(lne.ToNurbsCurve(), ply.ToNurbsCurve(), 0.001, 0.001);
+                            CurveIntersections intrscLst = Intersection.CurveCurve(lne.ToNurbsCurve(), ply.ToNurbsCurve(), 0.001, 0.001);
 
-                            if (ppi_2.Count > 0)
+                            if (intrscLst.Count > 0)
                             {
-                                lneLst.Add(new Line(pntCrr, ppi_2[0].PointA));
+                                lneLst.Add(new Line(pntCrr, intrscLst[0].PointA));
                             }
 
                         }
@@ -1491,7 +1491,7 @@ namespace PRKNG_sqr
             double dim1 = drctn == 0 ? rctnglWdth : glblGrdDmnsn;
             double dim2 = drctn == 0 ? glblGrdDmnsn : rctnglHght;
 
-            Vector3d vctZhn = drctn == 0 ? rctngl.Plane.YAxis : rctngl.Plane.XAxis;
+            Vector3d vctStp = drctn == 0 ? rctngl.Plane.YAxis : rctngl.Plane.XAxis;
 
 
             for (int k = 0; k < numStrp; k++)
@@ -1501,7 +1501,7 @@ namespace PRKNG_sqr
 
                 // Strips are spaced two cells apart, which leaves a one-cell aisle between
                 // neighbouring strips. The first strip starts at corner 0.
-                strpBs.Transform(Transform.Translation(vctZhn * glblGrdDmnsn * 2 * k)); // interval of strip to walkway
+                strpBs.Transform(Transform.Translation(vctStp * glblGrdDmnsn * 2 * k)); // interval of strip to walkway
 
                 strpBsLst.Add(strpBs);
             }

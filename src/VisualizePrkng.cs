@@ -145,10 +145,10 @@ namespace PRKNG_sqr
             // The side-stall transforms are built before the "LR"/"L"/"R" rotation below. Then
             // that block rotates them once more, so changing this order changes where the side
             // stalls land.
-            Transform R1_LTransform = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXPos);
-            Transform R2_LTransform = Rhino.Geometry.Transform.Multiply(Rotate270, TranslateXNeg);
-            Transform R3_LTransform = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXNeg);
-            Transform R1_UTransform = Rhino.Geometry.Transform.Multiply(Rotate270, TranslateXPos);
+            Transform R1_DLTransform = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXPos);
+            Transform R3_DRTransform = Rhino.Geometry.Transform.Multiply(Rotate270, TranslateXNeg);
+            Transform R1_ULTransform = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXNeg);
+            Transform R3_URTransform = Rhino.Geometry.Transform.Multiply(Rotate270, TranslateXPos);
 
             // The "LR", "L" and "R" types turn the whole layout 90 degrees about the plane origin.
             if (prkngTyp == "LR" || prkngTyp == "L" || prkngTyp == "R")
@@ -156,10 +156,10 @@ namespace PRKNG_sqr
                 TranslateXNeg = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXNeg);
                 TranslateXNeg1 = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXNeg1);
                 TranslateXPos = Rhino.Geometry.Transform.Multiply(Rotate90, TranslateXPos);
-                R1_LTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R1_LTransform);
-                R2_LTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R2_LTransform);
-                R3_LTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R3_LTransform);
-                R1_UTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R1_UTransform);
+                R1_DLTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R1_DLTransform);
+                R3_DRTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R3_DRTransform);
+                R1_ULTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R1_ULTransform);
+                R3_URTransform = Rhino.Geometry.Transform.Multiply(Rotate90, R3_URTransform);
             }
 
             R1_D.Transform(TranslateXNeg);
@@ -172,10 +172,10 @@ namespace PRKNG_sqr
             R2_U.Transform(Rhino.Geometry.Transform.Multiply(Rotate180, TranslateXNeg1));
             R3_U.Transform(Rhino.Geometry.Transform.Multiply(Rotate180, TranslateXNeg));
 
-            R1_DL.Transform(R1_LTransform);
-            R3_DR.Transform(R2_LTransform);
-            R1_UL.Transform(R3_LTransform);
-            R3_UR.Transform(R1_UTransform);
+            R1_DL.Transform(R1_DLTransform);
+            R3_DR.Transform(R3_DRTransform);
+            R1_UL.Transform(R1_ULTransform);
+            R3_UR.Transform(R3_URTransform);
 
             // Any type code not named in these tests, including "LR", receives both triples.
             if (prkngTyp != "D" && prkngTyp != "R" && prkngTyp != "DL" && prkngTyp != "DR")
