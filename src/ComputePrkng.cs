@@ -149,7 +149,6 @@ namespace PRKNG_sqr
             double yGrdSpn = grdDmnsn;
             double bxWdth = bx.X.Length;
             double bxDpth = bx.Y.Length;
-            Point3d bxCnter = bx.Center;
             // The count is rounded up so the grid covers the whole box. For example, a box 23 wide
             // with a grid of 5 gives 5 columns spanning 25.
             int divX = (int)Math.Ceiling( bxWdth / xGrdSpn );
@@ -1109,9 +1108,6 @@ namespace PRKNG_sqr
                 for (int j = i + 1; j < sgmntLst.Count; j++)
                 {
                     Curve crv = sgmntLst[j];
-                    Line lne = new Line(crv.PointAtNormalizedLength(0.5), crv.PointAtNormalizedLength(1));
-                    NurbsCurve crvToTestJ = lne.ToNurbsCurve();
-
                     CurveIntersections intrscLst = Intersection.CurveCurve(crvToTest, crv, 0.001, 0.001);
 
                     if (intrscLst.Count > 0)
@@ -1156,10 +1152,6 @@ namespace PRKNG_sqr
             for (int i = 0; i < sgmntLst.Count; i++)
             {
                 Curve crrntCrv = sgmntLst[i];
-                // The last curve is compared with the first, so the loop wraps around.
-                int j = (i == sgmntLst.Count - 1) ? 0 : i + 1;
-                Curve nxtCrv = sgmntLst[j];
-                CurveIntersections intrscLst = Intersection.CurveCurve(crrntCrv, nxtCrv, 0.001, 0.001);
                 tmpCrvLst.Add(crrntCrv);
 
                 // A closed loop needs at least four segments. A group is joined once the current
@@ -1385,9 +1377,7 @@ namespace PRKNG_sqr
             {
                 Line sgmnt_a = sgmntLstA[i];
 
-                Line sgmnt_aN = sgmntLstA[(i + 1) % 4];
                 Line sgmnt_aNN = sgmntLstA[(i + 2) % 4];
-                Line sgmnt_aP = sgmntLstA[(i + 3) % 4];
 
 
                 for (int j = 0; j < sgmntLstB.Count; j++)
@@ -1422,21 +1412,20 @@ namespace PRKNG_sqr
                             if (sgmnt_a.Length <= sgmnt_b.Length)
                             {
                                 Line sgmnt_a_ = sgmnt_a;
-                                Line sgmnt_aNN_ = sgmnt_aNN;
                                 // Moving the shared edge inward by one cell leaves a one-cell
                                 // aisle between A and B.
                                 sgmnt_a_.Transform(Transform.Translation(mveVect * glblGrdDmnsn));
 
 
                                 // make sure if asl does not overlap with the pervious asl
-                                if (Intersection.CurveCurve(sgmnt_a_.ToNurbsCurve(), sgmnt_aNN_.ToNurbsCurve(), 0.001, 0.001).Count > 0)
+                                if (Intersection.CurveCurve(sgmnt_a_.ToNurbsCurve(), sgmnt_aNN.ToNurbsCurve(), 0.001, 0.001).Count > 0)
                                 {
-                                    rsdlPly = new Polyline(new Point3d[] { sgmnt_a_.PointAt(0), sgmnt_a_.PointAt(1), sgmnt_aNN_.PointAt(0), sgmnt_aNN_.PointAt(1), sgmnt_a_.PointAt(0) });
+                                    rsdlPly = new Polyline(new Point3d[] { sgmnt_a_.PointAt(0), sgmnt_a_.PointAt(1), sgmnt_aNN.PointAt(0), sgmnt_aNN.PointAt(1), sgmnt_a_.PointAt(0) });
 
                                 }
                                 else
                                 {
-                                    rsdlPly = new Polyline(new Point3d[] { sgmnt_a_.PointAt(0), sgmnt_a_.PointAt(1), sgmnt_aNN_.PointAt(0), sgmnt_aNN_.PointAt(1), sgmnt_a_.PointAt(0) });
+                                    rsdlPly = new Polyline(new Point3d[] { sgmnt_a_.PointAt(0), sgmnt_a_.PointAt(1), sgmnt_aNN.PointAt(0), sgmnt_aNN.PointAt(1), sgmnt_a_.PointAt(0) });
                                 }
                             }
                             else

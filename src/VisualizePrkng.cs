@@ -34,20 +34,16 @@ namespace PRKNG_sqr
                 return;
 
             double grdDmnsn = rslt.Dsgn.GrdDmnsn;
-            double grdAngl = rslt.Dsgn.GrdAngl;
             double stllWdthTpcl = rslt.Dsgn.StllWdthTpcl;
             double stllWdthExpndd = rslt.Dsgn.StllWdthExpndd;
             double stllDpth = rslt.Dsgn.StllDpth;
             double clmnWdth = rslt.Dsgn.ClmnWdth;
-            double clmnDpth = rslt.Dsgn.ClmnDpth;
             double mnmmAslsWdth = rslt.Dsgn.MnmmAslsWdth;
 
             Vrbls dsgn = rslt.Dsgn;
             List<Cll> cllLst = rslt.CllLst;
-            List<Islnd> islndLst = rslt.IslndLst;
             List<Rectangle3d> grds = new List<Rectangle3d>();
             List<Rectangle3d> stlls = new List<Rectangle3d>();
-            List<Rectangle3d> clmns = new List<Rectangle3d>();
 
             // These are the same fit rules as in GetVrbls. The aisle formula is written
             // differently here but gives the same value, 2*grid - 2*depth, which is 6.4 with the
@@ -107,7 +103,6 @@ namespace PRKNG_sqr
             double stllWdthExpndd = dsgn.StllWdthExpndd;
             double stllDpth = dsgn.StllDpth;
             double grdDmnsn = dsgn.GrdDmnsn;
-            double clmnWdth = dsgn.ClmnWdth;
             double clmnDpth = dsgn.ClmnDpth;
 
             Rectangle3d R1 = new Rectangle3d(pln, stllWdthTpcl, stllDpth);
@@ -123,9 +118,8 @@ namespace PRKNG_sqr
             Transform Rotate180 = Rhino.Geometry.Transform.Rotation(Math.PI, pln.Origin);
             Transform Rotate270 = Rhino.Geometry.Transform.Rotation(Math.PI * 1.5, pln.Origin);
 
-            // Stalls are shifted in Y by the depth beyond half the grid plus the column depth.
+            // Stalls are shifted down in Y by the depth beyond half the grid plus the column depth.
             // With the defaults: 5.0 - (8.2 + 0.6)/2 = 0.6.
-            Transform TranslateYPos = Rhino.Geometry.Transform.Translation(pln.YAxis * (stllDpth - (grdDmnsn + clmnDpth) / 2));
             Transform TranslateYNeg = Rhino.Geometry.Transform.Translation(pln.YAxis * -(stllDpth - (grdDmnsn + clmnDpth) / 2));
             // The X offsets centre the middle stall on the origin. With the defaults the left
             // stall moves -3.8, the middle stall -1.3 and the right stall +1.3.
