@@ -52,17 +52,11 @@ namespace PRKNG_sqr
         protected override void SolveInstance(IGH_DataAccess DA)
         {
 
-            // 2. declaring variables 
-
             St st = new St();
             Vrbls vrbls = new Vrbls();
 
-            // 3. input data 
-
             if (!DA.GetData(0, ref st)) { return; }
             if (!DA.GetData(1, ref vrbls)) { return; }
-
-            // 5. setting values 
 
             double grdDmnsn = vrbls.GrdDmnsn ; // m
             double grdAngl = vrbls.GrdAngl; // degrees
@@ -70,8 +64,6 @@ namespace PRKNG_sqr
             List<Curve> bldngs = st.Bldngs;
             List<Curve> drvwyLst = st.Asls; 
 
-
-            // 6. there is a set of actions 
 
             // convert values from Grasshopper's data structure type to C# data structure type and assigning them to global component specific variables
             glblGrdDmnsn = Math.Round(grdDmnsn, 2);
@@ -110,7 +102,6 @@ namespace PRKNG_sqr
             // Parking typologies
             GetPrkngTyp(parkingGrid);
 
-            // 7. assign output data 
             Rslt rslt = new Rslt(st,vrbls, islndLst, parkingGrid);
 
             DA.SetData(0,rslt);
@@ -1272,13 +1263,13 @@ namespace PRKNG_sqr
                 // The key is the centre's distance from the world origin times the cosine of its
                 // counter-clockwise angle from the world X axis less the grid angle. For grid angle
                 // 0 and centre (3, 4), that is 5 * 0.6 = 3.
-                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(new Point3d(0, 0, 0)) * Math.Cos(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin, Plane.WorldXY) - glblGrdAngl * Math.PI / 180)).ToList();
+                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(Point3d.Origin) * Math.Cos(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin, Plane.WorldXY) - glblGrdAngl * Math.PI / 180)).ToList();
             }
             else
             {
                 // This is the same key using the sine. It orders the rectangles along the other
                 // grid axis for direction 1.
-                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(new Point3d(0, 0, 0)) * Math.Sin(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin, Plane.WorldXY) - glblGrdAngl * Math.PI / 180)).ToList();
+                rctnglLst = rctnglLst.OrderBy(rctngl => rctngl.CenterPoint().DistanceTo(Point3d.Origin) * Math.Sin(Vector3d.VectorAngle(Plane.WorldXY.XAxis, rctngl.CenterPoint() - Plane.WorldXY.Origin, Plane.WorldXY) - glblGrdAngl * Math.PI / 180)).ToList();
 
             }
 
