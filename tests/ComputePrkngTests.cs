@@ -48,6 +48,9 @@ namespace PRKNG_sqr.Tests
             Curve[] asl = { Crv(100, 0, 100, 70) };
             yield return new object[] { l, bldng, asl, 0.0 };
             yield return new object[] { l, bldng, asl, 30.0 };
+            // turned grids on which a free cell meets the others only at a corner, and on which two free cells share an edge
+            yield return new object[] { Crv(0, 0, 90, 0, 20, 70, 0, 0), None, new[] { Crv(10, 5, 60, 10) }, 17.0 };
+            yield return new object[] { Crv(0, 0, 100, 0, 80, 50, 15, 50, 0, 0), None, new[] { Crv(40, 0, 45, 50) }, -35.0 };
         }
 
         [Theory]

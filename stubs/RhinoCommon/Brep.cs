@@ -54,7 +54,7 @@ namespace Rhino.Geometry
         public static Brep[] JoinBreps(IEnumerable<Brep> brepsToJoin, double tolerance)
         {
             List<Polygon> fcs = brepsToJoin.SelectMany(b => b.Faces).Select(f => f.Plgn).ToList();
-            return Union(fcs).Select(u => new Brep(fcs.Where(f => u.Covers(f.InteriorPoint)))).ToArray();
+            return Union(fcs, tolerance).Select(u => new Brep(fcs.Where(f => u.Covers(f.InteriorPoint)))).ToArray();
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Rhino.Geometry
         /// </summary>
         public bool MergeCoplanarFaces(double tolerance)
         {
-            List<Polygon> un = Union(Faces.Select(f => f.Plgn));
+            List<Polygon> un = Union(Faces.Select(f => f.Plgn), tolerance);
             Faces.Clear();
             foreach (Polygon plgn in un)
                 Faces.Add(new BrepFace(this, plgn));
@@ -73,7 +73,28 @@ namespace Rhino.Geometry
 
         internal static List<Polygon> Polys(Geometry gmtry) => Enumerable.Range(0, gmtry.NumGeometries).Select(i => gmtry.GetGeometryN(i)).OfType<Polygon>().ToList();
 
-        private static List<Polygon> Union(IEnumerable<Polygon> plgns) => Polys(UnaryUnionNG.Union(Fctry.BuildGeometry(plgns), Fctry.PrecisionModel));
+        /// <summary>
+        /// Corners within the tolerance of each other are first made one and rounded, so that faces
+        /// share their edges exactly; the union then needs no rounding of its own, which would join
+        /// faces that touch at a corner and leave slivers along shared edges.
+        /// </summary>
+        private static List<Polygon> Union(IEnumerable<Polygon> plgns, double tolerance)
+        {
+            GeometryFactory fltFctry = new GeometryFactory();
+            List<Coordinate> crnrs = new List<Coordinate>();
+            Coordinate snp(Coordinate c)
+            {
+                Coordinate crnr = crnrs.FirstOrDefault(s => s.Distance(c) < tolerance);
+                if (crnr == null)
+                    crnrs.Add(crnr = c);
+                Coordinate prcs = crnr.Copy();
+                Fctry.PrecisionModel.MakePrecise(prcs);
+                return prcs;
+            }
+            LinearRing rng(LineString r) => fltFctry.CreateLinearRing(r.Coordinates.Select(snp).ToArray());
+            List<Polygon> snpd = plgns.Select(p => fltFctry.CreatePolygon(rng(p.Shell), p.Holes.Select(rng).ToArray())).ToList();
+            return Polys(UnaryUnionNG.Union(fltFctry.BuildGeometry(snpd), fltFctry.PrecisionModel));
+        }
     }
 
     public class BrepFace
